@@ -15,7 +15,6 @@ namespace CloneSalesContractExecutionDocuments
     using System.Globalization;
     using NextWay.Entities.Marketplace.EnumeratedValues.Choices;
     using System.Collections;
-    using Vortal.CommonLibrary.EnumeratedValues;
 
     public class CloneSalesContractExecutionDocuments
     {
@@ -66,14 +65,11 @@ namespace CloneSalesContractExecutionDocuments
         {
             foreach (XElement xl in l)
             {
-                // Every element is deserialized as a line before its name is checked, so each
-                // element in the tree, section or not, must deserialize into BusinessItemLine
-                // without throwing.
-                BusinessItemLine li = xl.ToString().DeserializeFromXml<BusinessItemLine>();
-                // Only elements named with the full type name are inspected; other elements are
-                // still walked for nested lines.
+                // Only elements named with the full type name are deserialized as lines and
+                // inspected; other elements are still walked for nested lines.
                 if (xl.Name.ToString().Equals("NextWay.Entities.Marketplace.TenderingSupport.BusinessItemLine"))
                 {
+                    BusinessItemLine li = xl.ToString().DeserializeFromXml<BusinessItemLine>();
                     foreach (BusinessItemLineValuePropertyTypeEnum pt in Enum.GetValues(typeof(BusinessItemLineValuePropertyTypeEnum)))
                     {
                         // A property type holding more than one value on a single line is what the
