@@ -56,14 +56,20 @@ namespace Vortal.CommonLibrary.Common
 
     public static class XmlExtensions
     {
-        // The export names each element with its type's full name, so the root is expected under it.
         public static T DeserializeFromXml<T>(this string xml)
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(typeof(T).FullName));
             using (StringReader reader = new StringReader(xml))
             {
-                return (T)serializer.Deserialize(reader);
+                return (T)SerializerOf<T>.Instance.Deserialize(reader);
             }
+        }
+
+        // Built once per type: a serializer with its own root is not cached by the framework and
+        // would generate a new assembly for every line. The export names each element with its
+        // type's full name, so the root is expected under it.
+        private static class SerializerOf<T>
+        {
+            public static readonly XmlSerializer Instance = new XmlSerializer(typeof(T), new XmlRootAttribute(typeof(T).FullName));
         }
     }
 }
