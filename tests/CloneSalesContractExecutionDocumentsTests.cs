@@ -12,6 +12,12 @@ namespace CloneSalesContractExecutionDocuments.Tests
     // One class, so the tests that swap the console and the stored rows never run side by side.
     public class CloneSalesContractExecutionDocumentsTests
     {
+        // xunit makes a new instance for each test, so each starts with an empty stored-values table.
+        public CloneSalesContractExecutionDocumentsTests()
+        {
+            DataSheetItemLineValues.Repository.Rows.Clear();
+        }
+
         [Fact]
         public void MainReportsEachLineHoldingOneTypeTwice()
         {
@@ -96,7 +102,6 @@ namespace CloneSalesContractExecutionDocuments.Tests
 
         private static BusinessItemOutlineContainer Division(BusinessItemLine totalLine, params BusinessItemLine[] lines)
         {
-            DataSheetItemLineValues.Repository.Rows.Clear();
             PriceListQuestion question = new PriceListQuestion() { PimId = 1, TotalLine = totalLine, Lines = new List<BusinessItemLine>(lines) };
             BusinessItemOutlineContainer division = new BusinessItemOutlineContainer() { Identifier = "D1" };
             division.QuestionItems.Add(question);
