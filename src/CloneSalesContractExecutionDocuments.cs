@@ -26,7 +26,7 @@ namespace CloneSalesContractExecutionDocuments
         static public void ExecuteInternal()
         {
             string assemblyName = typeof(NextWay.Entities.Marketplace.Tendering.ContractData).FullName;
-            BusinessTransaction topeTransaction = null;
+            BusinessTransaction businessTransaction = null;
             try
             {
                 ApplicationInfo applicationInfo = new ApplicationInfo()
@@ -44,7 +44,7 @@ namespace CloneSalesContractExecutionDocuments
 
                 // The session exists only for the run and is disposed in the finally block even if
                 // reading or parsing the file throws.
-                topeTransaction = new BusinessTransaction(assemblyName, applicationInfo, sessionInfo, new ProcessInfo(), false);
+                businessTransaction = new BusinessTransaction(assemblyName, applicationInfo, sessionInfo, new ProcessInfo(), false);
 
                 string xml = File.ReadAllText(@"C:\CO1.REQ.813639_1.txt");
                 XElement xelement = XElement.Parse(xml);
@@ -54,9 +54,9 @@ namespace CloneSalesContractExecutionDocuments
             }
             finally
             {
-                if (topeTransaction != null)
+                if (businessTransaction != null)
                 {
-                    topeTransaction.Dispose();                    
+                    businessTransaction.Dispose();                    
                 }
             }
         }
